@@ -1,0 +1,137 @@
+using GXPEngine;
+using GXPhysics;
+using GXPhysics.Shapes;
+using System;
+using System.Collections.Generic;
+using Red;
+using FarseerPhysics.Factories;
+using FarseerPhysics.Dynamics.Joints;
+using FarseerPhysics.Dynamics;
+using FarseerPhysics;
+
+namespace GXPhysics.Demo {
+	public class SimpleDemo1 : PhysicsGame {
+		public static void Main() {
+			new SimpleDemo1().Start();
+		}
+
+		public SimpleDemo1() : base(new Vector2(0, 9.81f), 1024, 768, false, false) {
+			ShapeDebugger.enable();
+			// Set after the debugger is enabled but before any body is created, since Init
+			// converts sizes with this ratio; 20 pixels equal one simulation unit.
+			FarseerPhysics.ConvertUnits.SetDisplayUnitToSimUnitRatio(20);
+
+			CreateBoat();
+		}
+
+		public void Reset() {
+			Action action = null;
+			// The clear and rebuild are deferred until after drawing so the body list is not
+			// changed in the middle of a frame.
+			action = () => {
+				//destroy all bodies
+				this.Clear();
+
+				CreateBoat();
+
+				this.OnAfterDraw -= action;
+			};
+			OnAfterDraw += action;
+		}
+
+		public void SpawnBox(Vector2 pos) {
+			float minSizes = 3;
+			float maxSizes = 3;
+
+			// Minimum and maximum sides are both 3, so this always yields triangles.
+			int sides = (int)(minSizes + (maxSizes - minSizes) * Util.RANDOM.NextDouble());
+			double radius = (20 + 40 * Util.RANDOM.NextDouble());
+
+			PhysicsEdgePolygon boxMesh = new PhysicsEdgePolygon((int)sides, (float)radius);
+			Add(boxMesh);
+
+			// Mass is set after Add because the body only exists once Init has run.
+			boxMesh.body.Mass = (float)(100 * Util.RANDOM.NextDouble());
+
+			boxMesh.position = new Vector2(pos.x, pos.y);
+		}
+
+		public void CreateBoat() {
+			PhysicsRectangle boat = new PhysicsRectangle(10, 30);
+			Add(boat);
+			// The static base sits 10 pixels below the screen bottom and acts as the pivot anchor.
+			boat.position = new Vector2(PhysicsGame.game.centerX, PhysicsGame.game.height + 10);
+			boat.body.BodyType = BodyType.Static;
+
+			PhysicsRectangle deck = new PhysicsRectangle(width / 2f, 10);
+			Add(deck);
+
+			// Offsets and sizes here are passed to Farseer directly, so they are in simulation
+			// units, not pixels.
+			FixtureFactory.AttachRectangle(1, 20, 1, new Microsoft.Xna.Framework.Vector2(0, -10), deck.body);
+
+			FixtureFactory.AttachRectangle(30, 1, 1, new Microsoft.Xna.Framework.Vector2(0, -10), deck.body);
+			FixtureFactory.AttachRectangle(25, 1, 1, new Microsoft.Xna.Framework.Vector2(0, -20), deck.body);
+
+			deck.position = new Vector2(PhysicsGame.game.centerX, PhysicsGame.game.height - 15);
+			deck.body.BodyType = BodyType.Dynamic;
+			deck.body.Mass = 200;
+
+			Vector2 _pos = new Vector2(PhysicsGame.game.centerX, (float)PhysicsGame.game.height).ToSim();
+			// Both anchors are at the bottom-centre of the screen in simulation units; the deck
+			// swings around this point.
+			RevoluteJoint joint = JointFactory.CreateRevoluteJoint(world, boat.body, deck.body, _pos, _pos, true);
+			float lastAngle = 0;
+			this.OnAfterDraw += () => {
+				// The deck counts as level at 90 degrees; within 30 degrees either side, a push
+				// toward level is applied, scaled by the distance from 90.
+				float angle = (float)Util.NormalizeDegrees(deck.positionSimulation.GetAngleDegrees(joint.WorldAnchorB));
+				float weight = 30;
+				float f = ((90 - angle) / weight);
+				float diff = angle - lastAngle;
+
+				bool flag = angle < 90;
+				bool flag1 = angle < 90 && angle > 90 - weight;
+				bool flag2 = !flag && angle < 90 + weight;
+				if (flag1 || flag2) {
+					// The push is doubled while the deck is already swinging back toward level,
+					// which keeps the rocking going.
+					if ((flag1 && (diff < 0)) || (flag2 && diff > 0)) {//continue
+						deck.body.AngularVelocity += f * 0.08f;
+					} else {
+						deck.body.AngularVelocity += f * 0.04f;
+					}
+				}
+
+				lastAngle = angle;
+			};
+		}
+
+		public override void Update() {
+			base.Update();
+			
+			// Iterates over a copy because Destroy removes the body from this list.
+			foreach(AbstractPhysicsBody b in new List<AbstractPhysicsBody>(bodies)) {
+				if(b.position.y > this.height + 100) {
+					b.Destroy();
+				}
+			}
+
+			if (Input.GetMouseButtonDown(0)) SpawnBox(Input.mouse);
+
+			if (Input.GetKeyDown(Key.Q)) this.Reset();
+		}
+
+		private int ticksHeld;
+		public override void Tick() {
+			base.Tick();
+
+			if (Input.GetMouseButton(0)) {
+				ticksHeld++;
+				// After the button has been held for half a second, one shape is spawned every
+				// tick.
+				if (ticksHeld > Duration.Seconds(0.5)[Unit.Tick]) SpawnBox(Input.mouse);
+			} else ticksHeld = 0;
+		}
+	}
+}
