@@ -62,7 +62,7 @@ namespace GXPhysics {
 
 		public Vector2 center {
 			get {
-				return body.WorldCenter.ToDisplay();
+				return ((Vector2)body.WorldCenter).ToDisplay();
 			}
 			set {
 				// Moves the body so its centre of mass lands on the value while keeping the offset

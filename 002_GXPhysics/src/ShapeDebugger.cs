@@ -90,7 +90,7 @@ namespace GXPhysics {
 				);
 
 				//position
-				Vector2 _position = body.Position.ToDisplay();
+				Vector2 _position = ((Vector2)body.Position).ToDisplay();
 
 				//body position
 				canvas.graphics.FillRectangle(Brushes.Blue,

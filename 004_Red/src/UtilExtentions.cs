@@ -17,5 +17,17 @@ namespace Red {
                 list[remaining] = temp;
             }
         }
+
+        public static T GetRandom<T>(this IList<T> list) {
+            return list[Util.RANDOM.Next(list.Count)];
+        }
+
+        public static double NormalizeDegrees(this double degrees) {
+            return Util.NormalizeDegrees(degrees);
+        }
+
+        public static double ToRadians(this double degrees) {
+            return Util.ToRadians(degrees);
+        }
     }
 }

@@ -12,7 +12,7 @@ namespace BarcaCornea.Gameplay {
 
         public Countdown(Duration time) : base(80, 80) {
             // The duration is stored in ticks and counted down once per Tick.
-            ticksLeft = (int)time[Unit.Ticks];
+            ticksLeft = (int)time[Unit.TICK];
             this.SetOriginCenter();
         }
 
@@ -33,7 +33,7 @@ namespace BarcaCornea.Gameplay {
             this.graphics.DrawImage(box.texture.bitmap, new System.Drawing.Point(0, 0));
             // Remaining time is shown in seconds rounded to one decimal, for example 150 ticks at
             // 60 ticks per second shows 2.5.
-            this.DrawCenteredString(new Vector2(width / 2f, height / 2f), "" + Util.RoundOff(Duration.Ticks(ticksLeft)[Unit.Seconds], 1), GameHandler.instance.font, Brushes.White);
+            this.DrawCenteredString(new Vector2(width / 2f, height / 2f), "" + Util.RoundOff(Duration.Ticks(ticksLeft)[Unit.SECOND], 1), GameHandler.instance.font, Brushes.White);
 
             ticksLeft--;
         }

@@ -184,7 +184,7 @@ namespace BarcaCornea.Gameplay {
                 this.AddChild(skip);
                 game.ExecuteLater(Duration.Seconds(1), () => {
                     Duration d = Duration.Seconds(2);
-                    int ticks = (int)d[Unit.Ticks];
+                    int ticks = (int)d[Unit.TICK];
                     for (int i = 0; i < ticks; i++) {
                         float mul = 1 - (float)i / (float)ticks;
                         bool last = i + 1 >= ticks;
@@ -295,7 +295,7 @@ namespace BarcaCornea.Gameplay {
                 }
                 ticksHeld++;
                 // After half a second of holding, a box spawns every tick.
-                if (ticksHeld > Duration.Seconds(0.5)[Unit.Ticks]) {
+                if (ticksHeld > Duration.Seconds(0.5)[Unit.TICK]) {
                     this.SpawnBox(Input.mouse);
                 }
             } else {
@@ -398,7 +398,7 @@ namespace BarcaCornea.Gameplay {
             // to trigger the win.
             if (winTimer < 0) {
                 Duration count = Duration.Seconds(5);
-                winTimer = (int)count[Unit.Ticks];
+                winTimer = (int)count[Unit.TICK];
                 Countdown countdown = new Countdown(count);
                 countdown.SetXY((game.width - hud.width)/2f, 180);
                 countdown.OnFinish += () => {

@@ -38,7 +38,7 @@ namespace BarcaCornea.Gameplay {
         public void AnimateStar(int star, float seconds = 0.3f) {
             float from = 8, to = 1;
             Duration d = Duration.Seconds(seconds);
-            float ticks = (float)d[Unit.Ticks];
+            float ticks = (float)d[Unit.TICK];
             float scalePerTick = (to - from) / ticks;
 
             scale[star - 1].Set(from, from);

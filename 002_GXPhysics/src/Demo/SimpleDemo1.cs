@@ -130,7 +130,7 @@ namespace GXPhysics.Demo {
 				ticksHeld++;
 				// After the button has been held for half a second, one shape is spawned every
 				// tick.
-				if (ticksHeld > Duration.Seconds(0.5)[Unit.Tick]) SpawnBox(Input.mouse);
+				if (ticksHeld > Duration.Seconds(0.5)[Unit.TICK]) SpawnBox(Input.mouse);
 			} else ticksHeld = 0;
 		}
 	}

@@ -146,6 +146,14 @@ namespace GXPTiled.Loader
         [XmlElement("tile")] public List<TiledTile> tiles;
     }
 
+    [XmlRoot("tile")]
+    public class TiledTile
+    {
+        [XmlAttribute("id")] public int id;
+
+        [XmlArray("properties")] [XmlArrayItem("property")] public TiledProperty[] properties;
+    }
+
     [XmlRoot("image")]
     public class TiledImage
     {
