@@ -109,6 +109,9 @@ namespace FarseerPhysics.Dynamics {
 			foreach (Body b in BodyList) {
 				if (b.BodyType != BodyType.Dynamic) continue;
 				b.LinearVelocity += Gravity * dt;
+				Vector2? pivot = Pivot(b);
+				// A body held to a static one turns about the pivot as its weight pulls it.
+				if (pivot != null) b.AngularVelocity += (b.WorldCenter - pivot.Value).Cross(Gravity) * b.solverMass / Inertia(b, pivot.Value) * dt;
 				b.Position += b.LinearVelocity * dt;
 				b.Rotation += b.AngularVelocity * dt;
 			}
@@ -149,6 +152,15 @@ namespace FarseerPhysics.Dynamics {
 				if (joint.BodyA == body && joint.BodyB.BodyType != BodyType.Dynamic) return joint.WorldAnchorB;
 			}
 			return null;
+		}
+
+		/// <summary>Moment of inertia about a pivot, taking the body as a plate of its own box.</summary>
+		private static float Inertia(Body body, Vector2 pivot) {
+			Vector2 min = new Vector2(float.MaxValue, float.MaxValue), max = new Vector2(float.MinValue, float.MinValue);
+			foreach (Fixture f in body.FixtureList) f.Shape.Box(new Vector2(), 0, ref min, ref max);
+			Vector2 size = min.X <= max.X ? max - min : new Vector2(1, 1);
+			Vector2 arm = body.WorldCenter - pivot;
+			return Math.Max(0.0001f, body.solverMass * ((size.X * size.X + size.Y * size.Y) / 12 + arm.Dot(arm)));
 		}
 
 		private void Collide(Fixture fa, Fixture fb) {
@@ -206,8 +218,8 @@ namespace FarseerPhysics.Dynamics {
 				else body.Position += change;
 				return;
 			}
-			Vector2 r = point - pivot.Value;
-			float turn = r.Dot(r) > 0 ? r.Cross(change) / r.Dot(r) : 0;
+			// The change is per unit of the body's mass: it turns the body as much as it would move it.
+			float turn = (point - pivot.Value).Cross(change) * body.solverMass / Inertia(body, pivot.Value);
 			if (velocity) body.AngularVelocity += turn;
 			else body.Rotation += turn;
 		}

@@ -1,6 +1,5 @@
 using GXPEngine;
 using GXPTiled;
-using GXPTiled.Animations;
 using GXPhysics;
 using GXPTiled.Loader;
 using Red;

@@ -1,5 +1,6 @@
 using GXPEngine;
 using GXPEngine.Core;
+using IGameObject = GXPEngine.IGameObject;
 
 namespace BarcaCornea.Gameplay.Loader
 {
