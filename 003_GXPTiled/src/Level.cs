@@ -226,7 +226,7 @@ namespace GXPTiled {
 							int[] next = tile
 								.properties
 								.GetIntCSV(NEXT_FRAMES_CSV_KEY)
-								.Concat(new[] { tile.id })
+								.Concat(new[] { tile.id - 1 })
 								.ToArray();
 
 							for (int j = 0; j < next.Length; j++) {
