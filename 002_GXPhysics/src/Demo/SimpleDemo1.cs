@@ -31,6 +31,9 @@ namespace GXPhysics.Demo {
 			action = () => {
 				//destroy all bodies
 				this.Clear();
+				// Clear destroyed the debugger too, so it is brought back.
+				ShapeDebugger.disable();
+				ShapeDebugger.enable();
 
 				CreateBoat();
 
