@@ -183,9 +183,11 @@ namespace FarseerPhysics.Dynamics {
 			}
 			Vector2 point = new Vector2(Math.Max(minA.X, minB.X) + ox / 2, Math.Max(minA.Y, minB.Y) + oy / 2);
 
-			float share = aMoves && bMoves ? 0.5f : 1f;
-			if (aMoves) Move(a, n * (-overlap * share), point, false);
-			if (bMoves) Move(b, n * (overlap * share), point, false);
+			// A body held by a joint is not pushed aside; the other one moves out of it.
+			bool aPushed = aMoves && Pivot(a) == null, bPushed = bMoves && Pivot(b) == null;
+			float share = aPushed && bPushed ? 0.5f : 1f;
+			if (aPushed) a.Position += n * (-overlap * share);
+			if (bPushed) b.Position += n * (overlap * share);
 
 			float inverseA = aMoves ? 1 / a.solverMass : 0, inverseB = bMoves ? 1 / b.solverMass : 0;
 			float reducedMass = 1 / (inverseA + inverseB);
@@ -197,8 +199,8 @@ namespace FarseerPhysics.Dynamics {
 			float limit = (float)Math.Sqrt(Math.Max(0, a.Friction * b.Friction)) * normal;
 			float friction = Math.Max(-limit, Math.Min(limit, -sliding * reducedMass));
 			Vector2 impulse = n * normal + tangent * friction;
-			if (aMoves) Move(a, impulse * -inverseA, point, true);
-			if (bMoves) Move(b, impulse * inverseB, point, true);
+			if (aMoves) Push(a, impulse * -inverseA, point);
+			if (bMoves) Push(b, impulse * inverseB, point);
 
 			ContactVelocityConstraint constraint = new ContactVelocityConstraint();
 			constraint.points[0].normalImpulse = closing * reducedMass;
@@ -209,19 +211,16 @@ namespace FarseerPhysics.Dynamics {
 		}
 
 		/// <summary>
-		/// Moves a body (or changes its speed); a body held by a joint turns about its pivot instead.
+		/// Changes a body's speed; a body held by a joint turns about its pivot instead.
 		/// </summary>
-		private void Move(Body body, Vector2 change, Vector2 point, bool velocity) {
+		private void Push(Body body, Vector2 change, Vector2 point) {
 			Vector2? pivot = Pivot(body);
 			if (pivot == null) {
-				if (velocity) body.LinearVelocity += change;
-				else body.Position += change;
+				body.LinearVelocity += change;
 				return;
 			}
 			// The change is per unit of the body's mass: it turns the body as much as it would move it.
-			float turn = (point - pivot.Value).Cross(change) * body.solverMass / Inertia(body, pivot.Value);
-			if (velocity) body.AngularVelocity += turn;
-			else body.Rotation += turn;
+			body.AngularVelocity += (point - pivot.Value).Cross(change) * body.solverMass / Inertia(body, pivot.Value);
 		}
 	}
 }

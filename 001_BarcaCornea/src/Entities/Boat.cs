@@ -18,7 +18,7 @@ namespace BarcaCornea.Entities {
         /// <summary>
         /// Heavy beside its cargo, so a piece set off centre tilts it a little, not over.
         /// </summary>
-        public const float MASS = 500;
+        public const float MASS = 2000;
 
         private static Func<World, Body> createHull(BoatSize size) {
             return (World w) => {
