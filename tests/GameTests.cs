@@ -52,6 +52,9 @@ namespace Tests {
 			StageSelect stages = Assert.Single(game.GetGameObjects().OfType<StageSelect>());
 			MenuBackground background = Assert.Single(game.GetGameObjects().OfType<MenuBackground>());
 			Assert.Equal(4 + 1 + 1, game.GetGameObjects().OfType<Sprite>().Count());
+			int sky = game.frame.GetPixel(515, 150).ToArgb();
+			Support.Frames(game, 60);
+			Assert.NotEqual(sky, game.frame.GetPixel(515, 150).ToArgb());
 
 			Support.Click(game, 100 + 242 * 2, 300);
 			Assert.Contains(stages, game.GetGameObjects());
@@ -60,6 +63,7 @@ namespace Tests {
 			Assert.Single(game.GetGameObjects().OfType<LevelSelect>());
 			Assert.Same(background, Assert.Single(game.GetGameObjects().OfType<MenuBackground>()));
 			Assert.Equal(5, game.GetGameObjects().OfType<StarCounter>().Count());
+			Assert.All(game.GetGameObjects().OfType<StarCounter>(), c => Assert.Equal(-1, c.stars));
 
 			Support.Click(game, 100 + 190 * 2, 300);
 			Assert.Empty(game.GetGameObjects().OfType<AbstractMenu>());

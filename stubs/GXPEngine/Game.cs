@@ -20,7 +20,7 @@ namespace GXPEngine {
 		private readonly HashSet<object> added = new HashSet<object>();
 		private List<KeyValuePair<int, Action>> later = new List<KeyValuePair<int, Action>>();
 
-		public static Game game { get; private set; }
+		public new static Game game { get; private set; }
 
 		public int width { get; }
 		public int height { get; }
