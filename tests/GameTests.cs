@@ -178,6 +178,7 @@ namespace Tests {
 			Assert.DoesNotContain(third, game.GetGameObjects());
 			Assert.Single(game.GetGameObjects().OfType<LevelSelect>());
 			Assert.Empty(PhysicsGame.game.bodies);
+			Assert.Empty(PhysicsGame.game.world.BodyList);
 		}
 
 		[Fact]
