@@ -131,7 +131,6 @@ namespace FarseerPhysics.Dynamics {
 					}
 				}
 			}
-			HoldJoints();
 		}
 
 		private void HoldJoints() {
@@ -205,7 +204,7 @@ namespace FarseerPhysics.Dynamics {
 			ContactVelocityConstraint constraint = new ContactVelocityConstraint();
 			constraint.points[0].normalImpulse = closing * reducedMass;
 			constraint.points[1].normalImpulse = closing * reducedMass;
-			Contact contact = new Contact(fa, fb);
+			Contact contact = new Contact();
 			fa.AfterCollision?.Invoke(fa, fb, contact, constraint);
 			fb.AfterCollision?.Invoke(fa, fb, contact, constraint);
 		}
@@ -226,15 +225,7 @@ namespace FarseerPhysics.Dynamics {
 }
 
 namespace FarseerPhysics.Dynamics.Contacts {
-	public class Contact {
-		public Fixture FixtureA { get; }
-		public Fixture FixtureB { get; }
-
-		internal Contact(Fixture a, Fixture b) {
-			FixtureA = a;
-			FixtureB = b;
-		}
-	}
+	public class Contact { }
 
 	public struct VelocityConstraintPoint {
 		public float normalImpulse;
@@ -249,8 +240,8 @@ namespace FarseerPhysics.Dynamics.Joints {
 	public class RevoluteJoint {
 		public Body BodyA { get; }
 		public Body BodyB { get; }
-		public Vector2 LocalAnchorA { get; }
-		public Vector2 LocalAnchorB { get; }
+		internal Vector2 LocalAnchorA { get; }
+		internal Vector2 LocalAnchorB { get; }
 
 		public Vector2 WorldAnchorA => BodyA.GetWorldPoint(LocalAnchorA);
 		public Vector2 WorldAnchorB => BodyB.GetWorldPoint(LocalAnchorB);

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 
 namespace FarseerPhysics.Common {
 	public class Vertices : List<Vector2> {
-		public Vertices() { }
 		public Vertices(IEnumerable<Vector2> vertices) : base(vertices) { }
 	}
 }

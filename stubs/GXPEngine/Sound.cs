@@ -6,13 +6,10 @@ namespace GXPEngine {
 	}
 
 	public class Sound {
-		public string path { get; }
 		/// <summary>The channel of the last Play, null until it is played.</summary>
 		public SoundChannel lastChannel { get; private set; }
 
-		public Sound(string path) {
-			this.path = path;
-		}
+		public Sound(string path) { }
 
 		public SoundChannel Play() {
 			lastChannel = new SoundChannel();

@@ -20,9 +20,9 @@ namespace BarcaCornea.Entities {
         /// </summary>
         public const float MASS = 2000;
 
-        private static Func<World, Body> createHull(BoatSize size) {
+        private static Func<World, Body> createHull(float widthPixels) {
             return (World w) => {
-                float width = ConvertUnits.ToSimUnits(BASE_WIDTH + WIDTH_PER_SIZE * (int)size);
+                float width = ConvertUnits.ToSimUnits(widthPixels);
                 float height = ConvertUnits.ToSimUnits(HULL_HEIGHT);
                 Body body = BodyFactory.CreatePolygon(w, new FarseerPhysics.Common.Vertices(new[] {
                     new Microsoft.Xna.Framework.Vector2(-width / 2, 0),
@@ -42,9 +42,11 @@ namespace BarcaCornea.Entities {
 
         public float width { get; private set; }
 
-        public Boat(Vector2 position, BoatSize size) : base(createHull(size)) {
+        public Boat(Vector2 position, BoatSize size) : this(position, BASE_WIDTH + WIDTH_PER_SIZE * (int)size) { }
+
+        private Boat(Vector2 position, float width) : base(createHull(width)) {
             anchorPosition = position;
-            width = BASE_WIDTH + WIDTH_PER_SIZE * (int)size;
+            this.width = width;
         }
 
         protected override void Init(World world) {
