@@ -254,10 +254,14 @@ namespace Tests {
 			try {
 				Material.SaveMaterials();
 				Material.LoadMaterials();
-				Assert.Equal("levels/objects/levels/objects/plank.png", Material.GetMaterial("plank").texture);
+				plank = Material.GetMaterial("plank");
+				Assert.Equal("levels/objects/plank.png", plank.texture);
+				Assert.Equal("levels/objects/plank-inventory.png", plank.inventoryTexture);
+				Assert.Null(Material.GetMaterial("crate").inventoryTexture);
 			} finally {
 				File.WriteAllText("levels/materials.xml", original);
 			}
+			Assert.Equal(original, File.ReadAllText("levels/materials.xml"));
 		}
 	}
 }

@@ -64,13 +64,23 @@ namespace BarcaCornea.Gameplay.Loader
         }
 
         /// <summary>
-        /// Writes the list with paths already prefixed. A later load adds the folder again.
+        /// Writes the list with the objects folder taken off the texture paths, as a load reads them.
+        /// The list in memory keeps its prefixed paths.
         /// </summary>
         public static void SaveMaterials()
         {
+            const string folder = "levels/objects/";
+            Func<string, string> unprefix = t => t != null && t.StartsWith(folder) ? t.Substring(folder.Length) : t;
+            var saved = materials.ConvertAll(m =>
+            {
+                var copy = (Material)m.MemberwiseClone();
+                copy.texture = unprefix(m.texture);
+                copy.inventoryTexture = unprefix(m.inventoryTexture);
+                return copy;
+            });
             XmlSerializer serializer = new XmlSerializer(typeof(List<Material>));
             FileStream fs = new FileStream(path, FileMode.Create);
-            serializer.Serialize(fs, materials);
+            serializer.Serialize(fs, saved);
             fs.Close();
         }
     }
