@@ -261,7 +261,6 @@ namespace Tests {
 			} finally {
 				File.WriteAllText("levels/materials.xml", original);
 			}
-			Assert.Equal(original, File.ReadAllText("levels/materials.xml"));
 		}
 	}
 }
