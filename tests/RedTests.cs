@@ -34,6 +34,7 @@ namespace Tests {
 			Assert.Equal(0, around.x, 4);
 			Vector2 set = new Vector2(2, 0).SetAngleDegrees(90);
 			Assert.Equal(2, set.Length(), 4);
+			Assert.Equal(2, set.y, 4);
 			Vector2.Y_UP = false;
 			Vector2 normal = new Vector2(0, 2).Normal();
 			Assert.Equal(1, normal.x, 4);
@@ -109,18 +110,30 @@ namespace Tests {
 			public int weight;
 		}
 
-		private static Box RoundTrip(Box box, Func<string, string> edit = null) {
-			XmlSerializer serializer = new XmlSerializer(typeof(Box));
+		public class Hold {
+			public XmlWrapper<Cargo> content;
+		}
+
+		public class Note {
+			public static int made;
+			public int weight;
+			public Note() { made++; }
+		}
+
+		private static B RoundTrip<B>(B box, Func<string, string> edit = null) {
+			XmlSerializer serializer = new XmlSerializer(typeof(B));
 			StringWriter writer = new StringWriter();
 			serializer.Serialize(writer, box);
 			string xml = edit == null ? writer.ToString() : edit(writer.ToString());
-			return (Box)serializer.Deserialize(new StringReader(xml));
+			return (B)serializer.Deserialize(new StringReader(xml));
 		}
 
 		[Fact]
 		public void XmlWrapperWritesAndReadsByShortNameByFullNameAndFailsOnAnUnknownName() {
 			Box byFullName = RoundTrip(new Box { content = new Cargo { weight = 7 } });
 			Assert.Equal(7, ((Cargo)byFullName.content.t).weight);
+			Assert.ThrowsAny<Exception>(() => RoundTrip(new Hold { content = new Cargo() }, xml => xml.Replace("Cargo", "Note")));
+			Assert.Equal(0, Note.made);
 
 			XmlWrapperTypeFactory.Register("cargo-" + Guid.NewGuid(), typeof(Cargo));
 			string written = null;

@@ -54,9 +54,8 @@ namespace Red {
         }
 
         public static double CurrentTimeMilliseconds() {
-            // DateTime.Now is local time while the reference date is marked UTC; subtracting them
-            // ignores the kind, so the result includes the local UTC offset.
-            return (DateTime.Now - Jan1st1970).TotalMilliseconds;
+            // Both sides are UTC, so the result does not depend on the local time zone.
+            return (DateTime.UtcNow - Jan1st1970).TotalMilliseconds;
         }
 
         /// <summary>

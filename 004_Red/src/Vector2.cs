@@ -208,8 +208,8 @@ namespace Red {
         }
 
         /// <summary>
-        /// Measured from this vector to other, so calling the parameterless form on (0,1) measures
-        /// the angle of (0,0)-(0,1), giving -90 degrees rather than 90.
+        /// Measured from this vector to other; the parameterless forms measure from (0,0) to this
+        /// vector, so (0,1) gives 90 degrees.
         /// </summary>
         public float GetAngleRadians(Vector2 other) {
             float deltaX = other.x - this.x;
@@ -223,11 +223,11 @@ namespace Red {
         }
 
         public float GetAngleDegrees() {
-            return GetAngleDegrees(ZERO);
+            return ZERO.GetAngleDegrees(this);
         }
         
         public float GetAngleRadians() {
-            return GetAngleRadians(ZERO);
+            return ZERO.GetAngleRadians(this);
         }
 
         public Vector2 SetAngleDegrees(float degrees) {
@@ -261,8 +261,7 @@ namespace Red {
 
         /// <summary>
         /// Computed from lengths and the cosine of the angle between the vectors, not from x1*x2 +
-        /// y1*y2; both angles use the same reversed measure, so the difference between them still
-        /// matches.
+        /// y1*y2.
         /// </summary>
         public float Dot(Vector2 other) {
             float thisLen = Length();

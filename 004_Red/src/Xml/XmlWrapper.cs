@@ -36,7 +36,8 @@ namespace Red.Xml {
 
         /// <summary>
         /// The type attribute holds a registered short name or else an assembly-qualified name. A
-        /// name found in neither place leaves type null, and building the serializer then fails.
+        /// name found in neither place leaves type null, and building the serializer then fails; a
+        /// type that is not a T is refused before anything is read into it.
         /// </summary>
         public void ReadXml(XmlReader reader) {
             string name = reader.GetAttribute("type");
@@ -47,6 +48,9 @@ namespace Red.Xml {
             }
             if (type == null) {
                 type = Type.GetType(name);
+            }
+            if (type != null && !typeof(T).IsAssignableFrom(type)) {
+                throw new XmlException("The type " + name + " is not a " + typeof(T).FullName + ".");
             }
             
             // Reads past the wrapper's start tag so the serializer is positioned on the inner
