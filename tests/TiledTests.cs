@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using GXPEngine;
@@ -35,6 +36,17 @@ namespace Tests {
 			Assert.Empty(example.GetGameObjects().OfType<PolygonDrawer>());
 		}
 
+		/// <summary>Runs a check where the decimal separator is a comma, as on a German machine.</summary>
+		private static void WithCommaDecimals(Action check) {
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try {
+				check();
+			} finally {
+				CultureInfo.CurrentCulture = culture;
+			}
+		}
+
 		/// <summary>Each map circles the middle at the example's radius.</summary>
 		private static void Vector2Close(Red.Vector2 position, Game game) {
 			Assert.Equal(280, position.Distance(game.center), 0);
@@ -58,16 +70,22 @@ namespace Tests {
 			TiledObjectGroup objects = (TiledObjectGroup)again.layers[2];
 			Assert.Equal(new float[] { 0, 0, 48, 0, 24, 40 }, objects.objects[1].polylines.vertices);
 			Assert.Equal(5, objects.objects[0].gid);
+			WithCommaDecimals(() => Assert.Equal(new float[] { 0.5f, 0, 24, 40.25f }, new TiledPolyline { points = "0.5,0 24,40.25" }.vertices));
 		}
 
 		[Fact]
 		public void PropertiesParseCacheListAndRefuse() {
+			WithCommaDecimals(PropertiesParse);
+		}
+
+		private static void PropertiesParse() {
 			Properties props = new Properties(
 				new TiledProperty { name = "n", value = "12" },
 				new TiledProperty { name = "f", value = "1.5" },
 				new TiledProperty { name = "b", value = "true" },
 				new TiledProperty { name = "csv", value = "1,,x,3" },
 				new TiledProperty { name = "bad", value = "abc" },
+				new TiledProperty { name = "color", value = "0.5,255" },
 				new TiledProperty { name = "n", value = "7" });
 			Assert.Equal(7, props.GetInt("n"));
 			Assert.IsType<int>(props.Get("n"));
@@ -80,6 +98,7 @@ namespace Tests {
 			Assert.Equal(new[] { 1, 0, 3 }, props.GetIntCSV("csv"));
 			Assert.Same(props.GetIntCSV("csv"), props.GetIntCSV("csv"));
 			Assert.Throws<Exception>(() => props.GetFloatCSV("csv"));
+			Assert.Equal(new[] { 0.5f, 255f }, props.GetFloatCSV("color"));
 			Assert.Throws<Exception>(() => props.GetInt("bad"));
 			Assert.Throws<Exception>(() => props.GetBoolean("n"));
 			Assert.False(props.Add("n", 1));
@@ -115,12 +134,40 @@ namespace Tests {
 
 		[Fact]
 		public void LayersAndObjectsTakeZIndexesInFileOrder() {
-			Level level = LoadLevel("level.tmx");
+			Support.Enter("003_GXPTiled");
+			TiledMap map = TiledMap.FromFile("level.tmx");
+			map.layers.Add(map.layers[0]);
+			string file = Path.GetTempFileName();
+			TiledMap.ToFile(map, file);
+			Level level = LoadLevel(file);
+			File.Delete(file);
 			level.zIndex = 100;
 			Assert.Equal(100, level.layers[0].tiles[0, 0].zIndex);
 			Assert.Equal(101, level.layers[1].tiles[1, 1].zIndex);
 			ObjectLayer objects = level.objectLayers[0];
 			Assert.Equal(new[] { 102, 103, 104 }, objects.objects.Select(o => ((GXPEngine.IGameObject.ZIndexable)o).zIndex));
+			Assert.Equal(105, level.layers[2].tiles[0, 0].zIndex);
+			level.zIndexEnd = 200;
+			Assert.Equal(200, level.layers[2].tiles[0, 0].zIndex);
+		}
+
+		private class Marker : GameObject {
+			public float width = 200, height = 150;
+		}
+
+		private class MarkerLoader : TiledLoader {
+			public Tile LoadTile(TileData data) => null;
+			public GXPEngine.IGameObject.IObject LoadPolygonObject(TiledPolyline polylines) => new Marker();
+		}
+
+		[Fact]
+		public void ALevelSpansItsTilesAndTheObjectsThatGiveTheirSize() {
+			Support.Enter("003_GXPTiled");
+			new Game(800, 600, false, false);
+			Level level = new Level("level.tmx") { loader = new MarkerLoader() };
+			level.Load();
+			Assert.Equal(70 + 200, level.width);
+			Assert.Equal(10 + 150, level.height);
 		}
 
 		[Fact]

@@ -42,12 +42,12 @@ namespace GXPTiled {
 		}
 
 		/// <summary>
-		/// Moves the whole level so the end index shifts by the requested amount.
+		/// Moves the whole level so the end index lands on the requested value.
 		/// </summary>
 		public int zIndexEnd {
 			get => _zIndexEnd;
 			set {
-				zIndex = zIndex + (_zIndexEnd - value);
+				zIndex = zIndex + (value - _zIndexEnd);
 			}
 		}
 
@@ -87,10 +87,10 @@ namespace GXPTiled {
 				foreach (ObjectLayer objectLayer in objectLayers) {
 					foreach (GameObject obj in objectLayer.objects) {
 						if (obj != null) {
-							// Objects contribute only if they expose a public field named "width"
-							// whose check passes here.
+							// Objects contribute only if they expose a public float field named
+							// "width".
 							FieldInfo f = obj.GetType().GetField("width");
-							if (f == null || f.GetType() != typeof(float))
+							if (f == null || f.FieldType != typeof(float))
 								continue;
 							min = Math.Min(min, obj.x);
 							float w = (float)f.GetValue(obj);
@@ -128,11 +128,11 @@ namespace GXPTiled {
 					foreach (GameObject obj in objectLayer.objects) {
 						if (obj != null) {
 							FieldInfo f = obj.GetType().GetField("height");
-							if (f == null || f.GetType() != typeof(float))
+							if (f == null || f.FieldType != typeof(float))
 								continue;
 							min = Math.Min(min, obj.y);
 							float h = (float)f.GetValue(obj);
-							max = Math.Max(max, obj.x + h);
+							max = Math.Max(max, obj.y + h);
 						}
 					}
 				}
@@ -194,7 +194,7 @@ namespace GXPTiled {
 				};
 			}
 
-			for (int i = 0; i < max; i++) {
+			for (int i = 0; i <= max; i++) {
 				if (tiles.ContainsKey(i)) {
 					TileData tile = tiles[i];
 					if (!tile.IsAnimation()) {

@@ -13,8 +13,8 @@ namespace GXPTiled {
 		private int _zIndexMax = 0;
 
 		/// <summary>
-		/// Objects get consecutive indices starting at the layer's zIndex; zIndexMax records how
-		/// many were assigned.
+		/// Objects get consecutive indices starting at the layer's zIndex; zIndexMax is the index
+		/// after the last one, where the next layer starts.
 		/// </summary>
 		public int zIndex {
 			get => _zIndex;
@@ -24,7 +24,7 @@ namespace GXPTiled {
 				foreach (var o in objects) {
 					((ZIndexable)o).zIndex = value + i++;
 				}
-				_zIndexMax = i;
+				_zIndexMax = value + i;
 			}
 		}
 
@@ -35,7 +35,7 @@ namespace GXPTiled {
 		public int zIndexMax {
 			get => _zIndexMax;
 			set {
-				zIndex = zIndex + (zIndexMax - value);
+				zIndex = zIndex + (value - zIndexMax);
 			}
 		}
 

@@ -58,9 +58,11 @@ namespace GXPTiled {
 		private void redraw() {
 			_canvas.graphics.Clear(Color.Transparent);
 			if (filled) {
-				_canvas.graphics.FillPolygon(new SolidBrush(color), _poly.AsPointArray());
+				using (SolidBrush brush = new SolidBrush(color))
+					_canvas.graphics.FillPolygon(brush, _poly.AsPointArray());
 			} else {
-				_canvas.graphics.DrawPolygon(new Pen(color, penWidth), _poly.AsPointArray());
+				using (Pen pen = new Pen(color, penWidth))
+					_canvas.graphics.DrawPolygon(pen, _poly.AsPointArray());
 			}
 		}
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using GXPTiled.Loader;
 
@@ -71,7 +72,7 @@ namespace GXPTiled {
 
 		public float GetFloat(string key) {
 			object value = Get(key);
-			if (value is string stringValue && Single.TryParse(stringValue, out float val)) {
+			if (value is string stringValue && Single.TryParse(stringValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float val)) {
 				value = val;
 				dict[key] = val;
 			}
@@ -95,7 +96,7 @@ namespace GXPTiled {
 
 		public double GetDouble(string key) {
 			object value = Get(key);
-			if (value is string stringValue && Double.TryParse(stringValue, out double val)) {
+			if (value is string stringValue && Double.TryParse(stringValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double val)) {
 				value = val;
 				dict[key] = val;
 			}
@@ -136,7 +137,7 @@ namespace GXPTiled {
 				string[] split = strList.Split(',').Where(s => !String.IsNullOrEmpty(s)).ToArray();
 				float[] val = new float[split.Length];
 				for (int i = 0; i < split.Length; i++) {
-					Single.TryParse(split[i], out float v);
+					Single.TryParse(split[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float v);
 					val[i] = v;
 				}
 				value = val;

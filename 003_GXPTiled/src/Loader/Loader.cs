@@ -1,6 +1,7 @@
 using System.Xml.Serialization;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace GXPTiled.Loader
 {
@@ -32,12 +33,12 @@ namespace GXPTiled.Loader
         public static TiledMap FromFile(string path)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(TiledMap));
-            FileStream stream = new FileStream(path, FileMode.Open);
-            // A root element other than map makes Deserialize throw rather than return null.
-            TiledMap map = serializer.Deserialize(stream) as TiledMap;
-            // If deserializing throws, this line is skipped and the file handle stays open.
-            stream.Close();
-            return map;
+            using (FileStream stream = new FileStream(path, FileMode.Open))
+            {
+                // A root element other than map makes Deserialize throw rather than return null.
+                TiledMap map = serializer.Deserialize(stream) as TiledMap;
+                return map;
+            }
         }
 
         /// <summary>
@@ -96,10 +97,9 @@ namespace GXPTiled.Loader
                 {
                     int ii = i * 2;
                     string[] s = cords[i].Split(',');
-                    // float.Parse uses the current culture, so under a comma-decimal locale "1.5"
-                    // will not parse as the file means it.
-                    outp[ii] = float.Parse(s[0]);
-                    outp[ii + 1] = float.Parse(s[1]);
+                    // Tiled writes a dot as the decimal separator whatever the locale.
+                    outp[ii] = float.Parse(s[0], CultureInfo.InvariantCulture);
+                    outp[ii + 1] = float.Parse(s[1], CultureInfo.InvariantCulture);
                 }
 
                 return outp;
