@@ -78,6 +78,7 @@ namespace BarcaCornea.Gameplay {
         private Sprite _box;
         private Canvas _message;
         private string _lastMessage;
+        private int _messagesShown;
         private List<AbstractPhysicsBody> _inWater = new List<AbstractPhysicsBody>();
         private int _lastStar = 3;
 
@@ -94,16 +95,18 @@ namespace BarcaCornea.Gameplay {
                 _message.DrawCenteredString(new Vector2(_message.width / 2f, _message.height / 2f), message, font, Brushes.Wheat);
 
                 _lastMessage = message;
+                _messagesShown++;
             } catch {
                 return;
             }
-            // The message is cleared only if it is still the one shown, so a newer message keeps
-            // its full time.
+            // The message is cleared only if it is still the one shown, so a newer message, even
+            // with the same text, keeps its full time.
+            int shown = _messagesShown;
             Game.game.ExecuteLater(Duration.Seconds(seconds), () => {
                 if (_lastMessage == null) {
                     return;
                 }
-                if (!_lastMessage.Equals(message)) {
+                if (shown != _messagesShown) {
                     return;
                 }
                 _lastMessage = null;
@@ -139,6 +142,10 @@ namespace BarcaCornea.Gameplay {
                     time += Duration.Seconds(seconds);
                     if (last) {
                         game.ExecuteLater(time, () => {
+                            // A handler that a restart has replaced leaves the new one's freeze alone.
+                            if (instance != this) {
+                                return;
+                            }
                             tutorialPlaying = false;
                             GameHandler.frozen = false;
                         });
@@ -161,6 +168,7 @@ namespace BarcaCornea.Gameplay {
             fonts.AddFontFile("other/font.ttf");
             this.font = new Font(fonts.Families[0], 14);
             OnDestroy += () => {
+                font.Dispose();
                 fonts.Dispose();
             };
 
