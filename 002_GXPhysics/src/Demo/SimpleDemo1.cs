@@ -85,7 +85,7 @@ namespace GXPhysics.Demo {
 			// swings around this point.
 			RevoluteJoint joint = JointFactory.CreateRevoluteJoint(world, boat.body, deck.body, _pos, _pos, true);
 			float lastAngle = 0;
-			this.OnAfterDraw += () => {
+			Action rock = () => {
 				// The deck counts as level at 90 degrees; within 30 degrees either side, a push
 				// toward level is applied, scaled by the distance from 90.
 				float angle = (float)Util.NormalizeDegrees(deck.positionSimulation.GetAngleDegrees(joint.WorldAnchorB));
@@ -108,6 +108,9 @@ namespace GXPhysics.Demo {
 
 				lastAngle = angle;
 			};
+			this.OnAfterDraw += rock;
+			// Q destroys the deck, and its push goes with it.
+			deck.OnDestroy += () => this.OnAfterDraw -= rock;
 		}
 
 		public override void Update() {
