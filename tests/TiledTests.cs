@@ -168,6 +168,13 @@ namespace Tests {
 			level.Load();
 			Assert.Equal(70 + 200, level.width);
 			Assert.Equal(10 + 150, level.height);
+
+			// The game's loader gives physics bodies, which are no game objects and are passed over.
+			Support.Enter("001_BarcaCornea");
+			new BarcaCornea.BarcaCorneaGame();
+			Level cargo = new Level("levels/level1.tmx") { loader = new BarcaCornea.Gameplay.BarcaCorneaLoader() };
+			cargo.Load();
+			cargo.SetOriginCenter();
 		}
 
 		[Fact]

@@ -85,7 +85,7 @@ namespace GXPTiled {
 				}
 
 				foreach (ObjectLayer objectLayer in objectLayers) {
-					foreach (GameObject obj in objectLayer.objects) {
+					foreach (GameObject obj in objectLayer.objects.OfType<GameObject>()) {
 						if (obj != null) {
 							// Objects contribute only if they expose a public float field named
 							// "width".
@@ -125,7 +125,7 @@ namespace GXPTiled {
 				}
 
 				foreach (ObjectLayer objectLayer in objectLayers) {
-					foreach (GameObject obj in objectLayer.objects) {
+					foreach (GameObject obj in objectLayer.objects.OfType<GameObject>()) {
 						if (obj != null) {
 							FieldInfo f = obj.GetType().GetField("height");
 							if (f == null || f.FieldType != typeof(float))
