@@ -9,10 +9,10 @@ using Xunit;
 
 namespace Tests {
 	public class TiledTests {
-		private static Level LoadLevel(string file) {
+		private static Level LoadLevel(string file, TiledLoader loader = null) {
 			Support.Enter("003_GXPTiled");
 			new Game(800, 600, false, false);
-			Level level = new Level(file);
+			Level level = new Level(file) { loader = loader ?? new StandardTiledLoader() };
 			level.Load();
 			return level;
 		}
@@ -162,10 +162,7 @@ namespace Tests {
 
 		[Fact]
 		public void ALevelSpansItsTilesAndTheObjectsThatGiveTheirSize() {
-			Support.Enter("003_GXPTiled");
-			new Game(800, 600, false, false);
-			Level level = new Level("level.tmx") { loader = new MarkerLoader() };
-			level.Load();
+			Level level = LoadLevel("level.tmx", new MarkerLoader());
 			Assert.Equal(70 + 200, level.width);
 			Assert.Equal(10 + 150, level.height);
 
