@@ -60,24 +60,24 @@ namespace Red {
         }
 
         public Rectangle GetBoundingRectangle() {
-            float minWidth = float.MaxValue;
-            float minHeight = float.MaxValue;
-            float maxWidth = float.MinValue;
-            float maxHeight = float.MinValue;
+            float minX = float.MaxValue;
+            float minY = float.MaxValue;
+            float maxX = float.MinValue;
+            float maxY = float.MinValue;
             
             foreach (PointF point in AsPointArray()) {
-                minWidth = Math.Min(point.X, minWidth);
-                minHeight = Math.Min(point.Y, minHeight);
-                maxWidth = Math.Max(point.X, maxWidth);
-                maxHeight = Math.Max(point.Y, maxHeight);
+                minX = Math.Min(point.X, minX);
+                minY = Math.Min(point.Y, minY);
+                maxX = Math.Max(point.X, maxX);
+                maxY = Math.Max(point.Y, maxY);
             }
 
             // Subtracting the offset undoes the shift, so the box is reported in the coordinates
             // that were passed in.
-            int x = (int)(minWidth - offsetX);
-            int y = (int)(minHeight - offsetY);
-            int width = (int)(maxWidth - minWidth);
-            int height = (int)(maxHeight - minHeight);
+            int x = (int)(minX - offsetX);
+            int y = (int)(minY - offsetY);
+            int width = (int)(maxX - minX);
+            int height = (int)(maxY - minY);
             
             return new Rectangle(x, y, width, height);
         }

@@ -170,14 +170,14 @@ namespace Red {
             return Divide(vec.x, vec.y);
         }
 
-        public Vector2 Divide(float mul) {
+        public Vector2 Divide(float divisor) {
             // Division is done as multiplication by the reciprocal, so dividing by 0 gives
             // infinity or NaN, not an exception.
-            return Multiply(1 / mul);
+            return Multiply(1 / divisor);
         }
 
-        public Vector2 Divide(float mulX, float mulY) {
-            return Multiply(1 / mulX, 1 / mulY);
+        public Vector2 Divide(float divisorX, float divisorY) {
+            return Multiply(1 / divisorX, 1 / divisorY);
         }
 
         public float Distance(Vector2 other) {
@@ -254,9 +254,9 @@ namespace Red {
         public Vector2 RotateAroundRadians(Vector2 point, float radians) {
             // The offset is copied first because Set overwrites x and y while they are still
             // needed.
-            Vector2 zeroVector = new Vector2(x - point.x, y - point.y);
+            Vector2 offset = new Vector2(x - point.x, y - point.y);
             
-            return Set(new Vector2((float) (zeroVector.x * Math.Cos(radians) - zeroVector.y * Math.Sin(radians)) + point.x, (float) (zeroVector.x * Math.Sin(radians) + zeroVector.y * Math.Cos(radians)) + point.y));
+            return Set(new Vector2((float) (offset.x * Math.Cos(radians) - offset.y * Math.Sin(radians)) + point.x, (float) (offset.x * Math.Sin(radians) + offset.y * Math.Cos(radians)) + point.y));
         }
 
         /// <summary>
@@ -266,9 +266,9 @@ namespace Red {
         public float Dot(Vector2 other) {
             float thisLen = Length();
             float otherLen = other.Length();
-            float lenBetween = (float) (other.GetAngleRadians() - this.GetAngleRadians());
+            float angleBetween = other.GetAngleRadians() - this.GetAngleRadians();
 
-            return (float) (thisLen * otherLen * Math.Cos(lenBetween));
+            return (float) (thisLen * otherLen * Math.Cos(angleBetween));
         }
         
         public float DotNormalize(Vector2 other) {
