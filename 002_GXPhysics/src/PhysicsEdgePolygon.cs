@@ -14,7 +14,7 @@ namespace GXPhysics {
 			return (World w) => {
 				Vector2[] vertices = new Vector2[sides];
 				for (int i = 0; i < sides; i++) {
-					float angle = ((float)i / (float)sides) * 360;
+					float angle = ((float)i / sides) * 360;
 					vertices[i] = Vector2.NewUnitVectorDegrees(angle).Multiply(radius);
 				}
 

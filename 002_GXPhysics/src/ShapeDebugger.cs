@@ -63,9 +63,9 @@ namespace GXPhysics {
 				// each frame.
 				foreach (object o in AbstractPhysicsBody.game.GetGameObjects()) {
 					if (o is AbstractPhysicsBody) {
-						AbstractPhysicsBody body2 = o as AbstractPhysicsBody;
-						if (body2.body == body) {
-							owner = body2;
+						AbstractPhysicsBody candidate = o as AbstractPhysicsBody;
+						if (candidate.body == body) {
+							owner = candidate;
 							break;
 						}
 					}

@@ -43,14 +43,14 @@ namespace GXPhysics.Demo {
 		}
 
 		public void SpawnBox(Vector2 pos) {
-			float minSizes = 3;
-			float maxSizes = 3;
+			float minSides = 3;
+			float maxSides = 3;
 
 			// Minimum and maximum sides are both 3, so this always yields triangles.
-			int sides = (int)(minSizes + (maxSizes - minSizes) * Util.RANDOM.NextDouble());
+			int sides = (int)(minSides + (maxSides - minSides) * Util.RANDOM.NextDouble());
 			double radius = (20 + 40 * Util.RANDOM.NextDouble());
 
-			PhysicsEdgePolygon boxMesh = new PhysicsEdgePolygon((int)sides, (float)radius);
+			PhysicsEdgePolygon boxMesh = new PhysicsEdgePolygon(sides, (float)radius);
 			Add(boxMesh);
 
 			// Mass is set after Add because the body only exists once Init has run.
@@ -80,26 +80,26 @@ namespace GXPhysics.Demo {
 			deck.body.BodyType = BodyType.Dynamic;
 			deck.body.Mass = 200;
 
-			Vector2 _pos = new Vector2(PhysicsGame.game.centerX, (float)PhysicsGame.game.height).ToSim();
+			Vector2 anchor = new Vector2(PhysicsGame.game.centerX, PhysicsGame.game.height).ToSim();
 			// Both anchors are at the bottom-centre of the screen in simulation units; the deck
 			// swings around this point.
-			RevoluteJoint joint = JointFactory.CreateRevoluteJoint(world, boat.body, deck.body, _pos, _pos, true);
+			RevoluteJoint joint = JointFactory.CreateRevoluteJoint(world, boat.body, deck.body, anchor, anchor, true);
 			float lastAngle = 0;
 			Action rock = () => {
 				// The deck counts as level at 90 degrees; within 30 degrees either side, a push
 				// toward level is applied, scaled by the distance from 90.
 				float angle = (float)Util.NormalizeDegrees(deck.positionSimulation.GetAngleDegrees(joint.WorldAnchorB));
-				float weight = 30;
-				float f = ((90 - angle) / weight);
+				float range = 30;
+				float f = ((90 - angle) / range);
 				float diff = angle - lastAngle;
 
-				bool flag = angle < 90;
-				bool flag1 = angle < 90 && angle > 90 - weight;
-				bool flag2 = !flag && angle < 90 + weight;
-				if (flag1 || flag2) {
+				bool belowLevel = angle < 90;
+				bool inRangeBelow = angle < 90 && angle > 90 - range;
+				bool inRangeAbove = !belowLevel && angle < 90 + range;
+				if (inRangeBelow || inRangeAbove) {
 					// The push is doubled while the deck is already swinging back toward level,
 					// which keeps the rocking going.
-					if ((flag1 && (diff < 0)) || (flag2 && diff > 0)) {//continue
+					if ((inRangeBelow && (diff < 0)) || (inRangeAbove && diff > 0)) {//continue
 						deck.body.AngularVelocity += f * 0.08f;
 					} else {
 						deck.body.AngularVelocity += f * 0.04f;

@@ -90,14 +90,14 @@ namespace GXPhysics.Shapes {
 					canvas.Clear();
 				}
 
-				// result.X and result.Y are the local minimum, so c2 equals minus that minimum and
+				// result.X and result.Y are the local minimum, so origin equals minus that minimum and
 				// the origin lands on the body origin inside the canvas.
 				Vector2 min = pos.Clone();
 				min.x += result.X;
 				min.y += result.Y;
 
-				Vector2 c2 = pos - min;
-				canvas.SetOrigin(c2.x, c2.y);
+				Vector2 origin = pos - min;
+				canvas.SetOrigin(origin.x, origin.y);
 				canvas.SetXY(pos);
 				canvas.rotation = (float)Util.ToDegrees(_body.Rotation);
 
