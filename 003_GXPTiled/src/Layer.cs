@@ -38,12 +38,12 @@ namespace GXPTiled {
 			int tileWidth = level.raw!.tileWidth;
 			int tileHeight = level.raw!.tileHeight;
 
-			int w = layer.array.GetLength(0);
-			int h = layer.array.GetLength(1);
-			tiles = new Tile[h, w];
+			int height = layer.array.GetLength(0);
+			int width = layer.array.GetLength(1);
+			tiles = new Tile[width, height];
 
-			for (int y = 0; y < w; y++) {
-				for (int x = 0; x < h; x++) {
+			for (int y = 0; y < height; y++) {
+				for (int x = 0; x < width; x++) {
 					long val = layer.array[y, x];
 
 					// The top three bits of a gid carry flip flags; they must be masked off before

@@ -6,8 +6,6 @@ using GXPEngine;
 using GXPEngine.Core;
 using GXPTiled.Loader;
 using Red;
-using Utils = Red.Util;
-using VectorMath = Red.Util;
 
 namespace GXPTiled {
 	public class Level : GameObject {
@@ -280,7 +278,7 @@ namespace GXPTiled {
 					};
 					layer.zIndex = zIndex; // Fetch current provided zIndex is our layer
 					// Advances the running index to the object layer's zIndexMax value.
-					zIndex += layer.zIndexMax - zIndex;
+					zIndex = layer.zIndexMax;
 					objectLayers.Add(layer);
 				}
 			}

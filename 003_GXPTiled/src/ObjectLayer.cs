@@ -45,7 +45,7 @@ namespace GXPTiled {
 		public ObjectLayer(TiledObjectGroup group, Level level) {
 			name = group.name;
 
-			int o = 0;
+			int offset = 0;
 			foreach (TiledObject tiledObj in group.objects) {
 				Properties props = new Properties(tiledObj.properties);
 
@@ -58,20 +58,16 @@ namespace GXPTiled {
 
 					// Scale factors stretch the tile to the object's size, e.g. a 32-wide tile in
 					// a 64-wide object gets scaleX 2.
-					float scaleX = (float)tiledObj.width / tile.width;
-					float scaleY = (float)tiledObj.height / tile.height;
-
-					tile.scaleX = scaleX;
-					tile.scaleY = scaleY;
+					tile.scaleX = tiledObj.width / tile.width;
+					tile.scaleY = tiledObj.height / tile.height;
 					tile.rotation = tiledObj.rotation;
 					// Tiled anchors tile objects at their bottom-left corner, hence an origin at
 					// (0, height).
 					tile.origin = new Vector2(0, tiledObj.height);
 					tile.SetXY(level.UpdateRelative(new Vector2(tiledObj.x, tiledObj.y)));
-					tile.rotation = tiledObj.rotation;
 					// Each object takes the next index after the previous one so objects keep
 					// their file order when drawn.
-					tile.zIndex = zIndex + o++;
+					tile.zIndex = zIndex + offset++;
 					tile.properties = props;
 					tile.Initialize();
 
@@ -113,8 +109,7 @@ namespace GXPTiled {
 								a = (int) color[3];
 							}
 
-							Color col = Color.FromArgb(a, r, g, b);
-							p.color = col;
+							p.color = Color.FromArgb(a, r, g, b);
 						}
 
 						loadedObj = p;
@@ -125,7 +120,7 @@ namespace GXPTiled {
 					}
 					
 					((IPositionable)loadedObj).SetXY(new Vector2(tiledObj.x,tiledObj.y));
-					((ZIndexable)loadedObj).zIndex = zIndex + o++;
+					((ZIndexable)loadedObj).zIndex = zIndex + offset++;
 
 					objects.Add(loadedObj);
 					if (loadedObj != null) {

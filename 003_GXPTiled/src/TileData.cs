@@ -2,7 +2,7 @@ using GXPTiled.Loader;
 
 namespace GXPTiled {
 	public class TileData {
-		private TileData? _animation;
+		private TileData? _animationOwner;
 		private int[] _frames;
 		private int _frameTime;
 		
@@ -29,11 +29,11 @@ namespace GXPTiled {
 		public void LoadAnimation(int frameTime, params int[] frames) {
 			foreach (int frame in frames) {
 				if (level.tiles.ContainsKey(frame)) {
-					level.tiles[frame]._animation = this;
+					level.tiles[frame]._animationOwner = this;
 				}
 			}
 
-			this._animation = this;
+			this._animationOwner = this;
 
 			this._frames = frames;
 			this._frameTime = frameTime;
@@ -57,7 +57,7 @@ namespace GXPTiled {
 		}
 
 		public TileData? GetAnimationOwner() {
-			return this._animation;
+			return this._animationOwner;
 		}
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GXPEngine;
 using Red;
-using Utils = Red.Util;
 
 public class TiledExample : Game {
 	private static readonly double anglePerSecond = 200;
@@ -31,7 +30,7 @@ public class TiledExample : Game {
 		foreach (GXPTiled.Level l in _levels) {
 			// Spreads levels evenly around the circle: with three levels the offsets are 0, 1/3
 			// and 2/3, i.e. 0, 120 and 240 degrees apart.
-			float offset = (float) i++ / (float) levelsCount;
+			float offset = (float) i++ / levelsCount;
 			double angleRadians = (angle + offset * 360).NormalizeDegrees().ToRadians();
 			double x = centerX + Math.Cos(angleRadians) * radius;
 			double y = centerY + Math.Sin(angleRadians) * radius;

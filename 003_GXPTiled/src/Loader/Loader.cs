@@ -91,18 +91,18 @@ namespace GXPTiled.Loader
                 // Points are space-separated "x,y" pairs, so each pair fills two slots: "0,0 32,8"
                 // gives {0, 0, 32, 8}. A null points attribute, a pair without a comma or a
                 // doubled space makes this getter throw.
-                string[] cords = points.Split(' ');
-                float[] outp = new float[cords.Length * 2];
-                for (int i = 0; i < cords.Length; i++)
+                string[] pairs = points.Split(' ');
+                float[] result = new float[pairs.Length * 2];
+                for (int i = 0; i < pairs.Length; i++)
                 {
                     int ii = i * 2;
-                    string[] s = cords[i].Split(',');
+                    string[] s = pairs[i].Split(',');
                     // Tiled writes a dot as the decimal separator whatever the locale.
-                    outp[ii] = float.Parse(s[0], CultureInfo.InvariantCulture);
-                    outp[ii + 1] = float.Parse(s[1], CultureInfo.InvariantCulture);
+                    result[ii] = float.Parse(s[0], CultureInfo.InvariantCulture);
+                    result[ii + 1] = float.Parse(s[1], CultureInfo.InvariantCulture);
                 }
 
-                return outp;
+                return result;
             }
         }
     }

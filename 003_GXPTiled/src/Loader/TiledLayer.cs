@@ -51,28 +51,28 @@ namespace GXPTiled.Loader {
 
                 int height = split.Length;
 
-                List<long>[] lines = new List<long>[height];
+                List<long>[] rows = new List<long>[height];
 
                 int width = 0;
 
                 for (int y = 0; y < split.Length; y++) {
                     string line = split[y];
-                    string[] cols = line.Split(',').Where(s => !String.IsNullOrEmpty(s)).ToArray();
-                    width = Math.Max(width, cols.Length);
-                    List<long> col = lines[y] = new List<long>();
-                    for (int x = 0; x < cols.Length; x++) {
-                        col.Add(Int64.Parse(cols[x]));
+                    string[] cells = line.Split(',').Where(s => !String.IsNullOrEmpty(s)).ToArray();
+                    width = Math.Max(width, cells.Length);
+                    List<long> row = rows[y] = new List<long>();
+                    for (int x = 0; x < cells.Length; x++) {
+                        row.Add(Int64.Parse(cells[x]));
                     }
                 }
 
                 // The array is sized to the widest row, indexed as [row, column].
                 long[,] array = new long[height, width];
                 for (int y = 0; y < height; y++) {
-                    List<long> col = lines[y];
+                    List<long> row = rows[y];
 
-                    // Every row must hold width entries; a shorter row throws when indexing col.
+                    // Every row must hold width entries; a shorter row throws when indexing it.
                     for (int x = 0; x < width; x++) {
-                        array[y, x] = col[x];
+                        array[y, x] = row[x];
                     }
                 }
 
