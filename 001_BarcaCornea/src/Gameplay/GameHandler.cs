@@ -194,7 +194,7 @@ namespace BarcaCornea.Gameplay {
                     Duration d = Duration.Seconds(2);
                     int ticks = (int)d[Unit.TICK];
                     for (int i = 0; i < ticks; i++) {
-                        float mul = 1 - (float)i / (float)ticks;
+                        float mul = 1 - (float)i / ticks;
                         bool last = i + 1 >= ticks;
                         game.ExecuteLater(Duration.Ticks(i), () => {
                             skip.alpha = mul;
@@ -223,7 +223,7 @@ namespace BarcaCornea.Gameplay {
             game.Add(water);
             this.AddChild(water);
 
-            PhysicsRectangle floor = new PhysicsRectangle((float)game.width * 2, 100);
+            PhysicsRectangle floor = new PhysicsRectangle(game.width * 2, 100);
             game.Add(floor);
             floor.position = new Vector2(game.width / 2f, game.height + floor.height / 2 + 10);
             floor.body.BodyType = BodyType.Static;
@@ -241,19 +241,19 @@ namespace BarcaCornea.Gameplay {
         }
 
         public void SpawnBox(Vector2 pos) {
-            float minSizes = 3;
-            float maxSizes = 3;
+            float minSides = 3;
+            float maxSides = 3;
             // Since min and max are equal, this always gives 3.
-            int boxSizes = (int)(minSizes + (maxSizes - minSizes) * Util.RANDOM.NextDouble());
+            int sides = (int)(minSides + (maxSides - minSides) * Util.RANDOM.NextDouble());
 
-            PhysicsEdgePolygon rect = new PhysicsEdgePolygon(boxSizes, (float)(20 + 40 * Util.RANDOM.NextDouble()));
+            PhysicsEdgePolygon box = new PhysicsEdgePolygon(sides, (float)(20 + 40 * Util.RANDOM.NextDouble()));
 
             OnDestroy += () => {
-                rect.Destroy();
+                box.Destroy();
             };
-            game.Add(rect);
-            rect.body.Mass = (float)(500 * Util.RANDOM.NextDouble());
-            rect.position = new Vector2(pos.x, pos.y);
+            game.Add(box);
+            box.body.Mass = (float)(500 * Util.RANDOM.NextDouble());
+            box.position = new Vector2(pos.x, pos.y);
         }
 
         public override void Tick() {
@@ -320,10 +320,10 @@ namespace BarcaCornea.Gameplay {
 
             if (Input.GetKeyDown('F')) {
                 boat.body.AngularVelocity = 360;
-                Vector2 force = (Vector2)boat.body.LinearVelocity;
-                force.y += 10;
-                force.x += (float) (Util.Random(-1, 1) * 50);
-                boat.body.LinearVelocity = (Microsoft.Xna.Framework.Vector2)force;
+                Vector2 velocity = boat.body.LinearVelocity;
+                velocity.y += 10;
+                velocity.x += (float) (Util.Random(-1, 1) * 50);
+                boat.body.LinearVelocity = velocity;
                 return;
             }
 
@@ -380,19 +380,19 @@ namespace BarcaCornea.Gameplay {
                     }
                     // Items lighter than 70 float up harder. A mass of 70 or more gives the square
                     // root of a negative number, which is NaN, so those items get no lift.
-                    float left = (float)Math.Sqrt(-body.body.Mass + FLOAT_WEIGHT) * 0.15f;
-                    if (float.IsNaN(left)) {
-                        left = 0;
+                    float lift = (float)Math.Sqrt(-body.body.Mass + FLOAT_WEIGHT) * 0.15f;
+                    if (float.IsNaN(lift)) {
+                        lift = 0;
                     }
                     // The lift multiplier is clamped to the range 0 to 2.
-                    float mul = (float) Math.Max(Math.Min(left, 2), 0);
+                    float mul = Math.Max(Math.Min(lift, 2), 0);
                     float forceUp = FLOAT_POWER * mul;
-                    Vector2 force = (Vector2)body.body.LinearVelocity;
-                    Vector2 pushUp = new Vector2(force.x, force.y - forceUp);
+                    Vector2 velocity = body.body.LinearVelocity;
+                    Vector2 pushUp = new Vector2(velocity.x, velocity.y - forceUp);
                     // Vertical and angular velocity are damped by 2% per tick to imitate water
                     // drag.
                     pushUp.y *= 0.98f;
-                    body.body.LinearVelocity = (Microsoft.Xna.Framework.Vector2)pushUp;
+                    body.body.LinearVelocity = pushUp;
                     body.body.AngularVelocity *= 0.98f;
                 }
             }

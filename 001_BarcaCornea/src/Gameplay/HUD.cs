@@ -140,7 +140,7 @@ namespace BarcaCornea.Gameplay {
                 }
             }
 
-            bool check = Input.GetMouseButtonDown(0);
+            bool canPickUp = Input.GetMouseButtonDown(0);
             
             for (int i = 0; i < objects.Count; i++) { 
                 PolyAndSprite data = objects[i];
@@ -153,11 +153,11 @@ namespace BarcaCornea.Gameplay {
                     poly.center = getPositionForIndex(i, data);
                     poly.zIndex = this.zIndex + 1;
                 }
-                if (check && getInventorySprite(sprite).HitTestPoint(Input.mouseX, Input.mouseY)) {
+                if (canPickUp && getInventorySprite(sprite).HitTestPoint(Input.mouseX, Input.mouseY)) {
                     holding = data;
-                    // Clearing check lets one click pick up at most one item, the first in list
-                    // order.
-                    check = false;
+                    // Clearing canPickUp lets one click pick up at most one item, the first in
+                    // list order.
+                    canPickUp = false;
                 }
             }
         }

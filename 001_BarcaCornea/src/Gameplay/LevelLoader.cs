@@ -41,7 +41,7 @@ namespace BarcaCornea.Gameplay
                         // The layer name after "boat" is parsed as the size index, e.g. "boat2"
                         // gives SMALL. A non-numeric suffix makes int.Parse throw.
                         var size = (BoatSize)int.Parse(l.name.Substring(4));
-                        handler.boat = new Boat(new Red.Vector2((game.width - inv.width) / 2.0f, game.height - 250), size);
+                        handler.boat = new Boat(new Red.Vector2((game.width - inv.width) / 2.0f, game.height - GameHandler.WATER_HEIGHT), size);
                         game.Add(handler.boat);
                         // The boat starts resting above the floor, so it must not collide with it.
                         floor.body.IgnoreCollisionWith(handler.boat.body);
@@ -95,12 +95,12 @@ namespace BarcaCornea.Gameplay
                             // Per fixture flag that mutes this fixture's sound for one second
                             // after it plays, so a resting or rolling body does not keep repeating
                             // it.
-                            bool surpress = false;
+                            bool suppressed = false;
                             float minimumImpact = 2;
                             float maximumImpact = 10;
                             f.AfterCollision = (f1, f2, c, cv) =>
                             {
-                                if (surpress || SaveData.get.muted)
+                                if (suppressed || SaveData.get.muted)
                                     return;
                                 // Use the contact point on this fixture's side, whichever of the
                                 // two it was.
@@ -117,25 +117,25 @@ namespace BarcaCornea.Gameplay
                                     float volume = (float)Math.Min(1, Math.Max(0.01f, (totalImpact - minimumImpact) / (maximumImpact - minimumImpact)));
                                     var instance = sound.Play();
                                     instance.Volume = volume;
-                                    surpress = true;
-                                    Game.game.ExecuteLater(Duration.Seconds(1), () => surpress = false);
+                                    suppressed = true;
+                                    Game.game.ExecuteLater(Duration.Seconds(1), () => suppressed = false);
                                 }
                             };
                         }
                     }
                     if (props.Has("texture"))
                     {
-                        string path_ = props.GetString("texture");
-                        sprite = new AttachedSprite(obj, path_);
+                        string texture = props.GetString("texture");
+                        sprite = new AttachedSprite(obj, texture);
                         sprite.SetOriginCenter();
                         if (props.Has("texture-inventory"))
                         {
-                            string path_inv = props.GetString("texture-inventory");
-                            if (path_inv != null)
+                            string inventoryTexture = props.GetString("texture-inventory");
+                            if (inventoryTexture != null)
                             {
-                                var sprite_inv = new Sprite(path_inv);
-                                sprite_inv.SetOriginCenter();
-                                sprite.inventorySprite = sprite_inv;
+                                var inventorySprite = new Sprite(inventoryTexture);
+                                inventorySprite.SetOriginCenter();
+                                sprite.inventorySprite = inventorySprite;
                             }
                         }
                         Game.game.Add(sprite);

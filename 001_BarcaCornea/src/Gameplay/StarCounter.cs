@@ -12,8 +12,8 @@ namespace BarcaCornea.Gameplay {
         private const int total = 3;
         private Vector2[] scale = { new Vector2(1, 1), new Vector2(1, 1), new Vector2(1, 1) };
 
-        private int filled = 3;
-        private int lastStars = 3;
+        private int filled = total;
+        private int lastStars = total;
 
         public int stars {
             get {
@@ -55,7 +55,7 @@ namespace BarcaCornea.Gameplay {
         }
 
         public void Reset() {
-            this.filled = 3;
+            this.filled = total;
             this.lastStars = filled;
         }
 
@@ -75,7 +75,7 @@ namespace BarcaCornea.Gameplay {
             List<Action> nonScaled = new List<Action>();
             List<Action> scaled = new List<Action>();
 
-            for (int i = 0; i < 3; i++) {
+            for (int i = 0; i < total; i++) {
                 int star = i + 1;
                 bool filled = star <= this.filled;
                 // A star is treated as just removed when it was filled at the previous Render but
@@ -85,13 +85,12 @@ namespace BarcaCornea.Gameplay {
                 bool gray = this.filled == -1;
 
                 Sprite sprite = filled ? full : empty;
-                int finalI = i;
                 if (justRemoved) {
                     AnimateStar(star);
                 }
                 Vector2 pos = TransformPoint(x, y);
                 pos.x += i * sprite.texture.width;
-                Vector2 toScale = scale[finalI];
+                Vector2 toScale = scale[i];
 
                 Action onRender = () => {
                     sprite.SetXY(pos);

@@ -12,13 +12,13 @@ namespace BarcaCornea.Menus {
             // stages three and four do nothing.
             for (int i = 0; i < 4; i++) {
                 int finalI = i;
-                Action onClik = () => {
+                Action onClick = () => {
                     if (finalI >= 2) {
                         return;
                     }
                     // Each stage starts five levels after the previous one, so stage 1 starts at 0
                     // and stage 2 at 5.
-                    LevelSelect select = new LevelSelect(finalI * 5, -1, -1);
+                    LevelSelect select = new LevelSelect(finalI * LevelSelect.LEVELS, -1, -1);
                     game.Add(select);
                     TransferBackground(select);
                     Destroy();
@@ -26,7 +26,7 @@ namespace BarcaCornea.Menus {
                 Sprite stage = new Sprite("menu/stage" + (i + 1) + ".png");
                 stage.SetXY(40 + i * 242, 160);
                 stage.SetOrigin(0, 0);
-                AddButton(stage, onClik);
+                AddButton(stage, onClick);
             }
 
             Sprite title = new Sprite("menu/stage-select.png");
