@@ -14,7 +14,7 @@ using Xunit;
 namespace Tests {
 	public class GameTests {
 		private static BarcaCorneaGame Start() {
-			Support.Enter("001_BarcaCornea");
+			Support.Enter("BarcaCornea");
 			SaveData.get.stars.Clear();
 			SaveData.get.muted = false;
 			BarcaCorneaGame game = new BarcaCorneaGame();
@@ -242,7 +242,7 @@ namespace Tests {
 
 		[Fact]
 		public void MaterialsLoadAndSaveTheirList() {
-			Support.Enter("001_BarcaCornea");
+			Support.Enter("BarcaCornea");
 			Material.LoadMaterials();
 			Assert.Equal(5, Material.materials.Count);
 			Material plank = Material.GetMaterial("PLANK");

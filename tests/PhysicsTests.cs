@@ -16,7 +16,7 @@ namespace Tests {
 		}
 
 		private static SimpleDemo1 StartDemo() {
-			Support.Enter("002_GXPhysics");
+			Support.Enter("GXPhysics");
 			SimpleDemo1 demo = new SimpleDemo1();
 			demo.RunFrame();
 			return demo;
@@ -24,7 +24,7 @@ namespace Tests {
 
 		[Fact]
 		public void PhysicsGameAddsABodyOnceAndTakesItOutOnDestroy() {
-			Support.Enter("002_GXPhysics");
+			Support.Enter("GXPhysics");
 			TestGame game = new TestGame();
 			PhysicsCircle circle = new PhysicsCircle(20);
 			game.Add(circle);
@@ -42,7 +42,7 @@ namespace Tests {
 
 		[Fact]
 		public void ShapesAreSizedInPixelsAndPlacedInPixels() {
-			Support.Enter("002_GXPhysics");
+			Support.Enter("GXPhysics");
 			TestGame game = new TestGame();
 			PhysicsRectangle rect = new PhysicsRectangle(40, 20);
 			PhysicsCircle circle = new PhysicsCircle(20);
@@ -69,7 +69,7 @@ namespace Tests {
 
 		[Fact]
 		public void ShapeDebuggerIsEnabledOnceAndDisabled() {
-			Support.Enter("002_GXPhysics");
+			Support.Enter("GXPhysics");
 			TestGame game = new TestGame();
 			ShapeDebugger.enable();
 			ShapeDebugger.enable();

@@ -12,7 +12,7 @@ namespace Tests {
 		public static string Root {
 			get {
 				DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-				while (!Directory.Exists(Path.Combine(dir.FullName, "001_BarcaCornea"))) dir = dir.Parent;
+				while (!File.Exists(Path.Combine(dir.FullName, "BarcaCornea.sln"))) dir = dir.Parent;
 				return dir.FullName;
 			}
 		}

@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests {
 	public class TiledTests {
 		private static Level LoadLevel(string file, TiledLoader loader = null) {
-			Support.Enter("003_GXPTiled");
+			Support.Enter("GXPTiled");
 			new Game(800, 600, false, false);
 			Level level = new Level(file) { loader = loader ?? new StandardTiledLoader() };
 			level.Load();
@@ -19,7 +19,7 @@ namespace Tests {
 
 		[Fact]
 		public void TiledExampleShowsItsThreeMapsAnimatedAndQDestroysThem() {
-			Support.Enter("003_GXPTiled");
+			Support.Enter("GXPTiled");
 			TiledExample example = new TiledExample();
 			Support.Frames(example, 2);
 			Tile[] tiles = example.GetGameObjects().OfType<Tile>().ToArray();
@@ -54,7 +54,7 @@ namespace Tests {
 
 		[Fact]
 		public void MapsReadFromAndWriteToFilesWithCsvGridsAndPolylines() {
-			Support.Enter("003_GXPTiled");
+			Support.Enter("GXPTiled");
 			TiledMap map = TiledMap.FromFile("level.tmx");
 			string copy = Path.GetTempFileName();
 			TiledMap.ToFile(map, copy);
@@ -134,7 +134,7 @@ namespace Tests {
 
 		[Fact]
 		public void LayersAndObjectsTakeZIndexesInFileOrder() {
-			Support.Enter("003_GXPTiled");
+			Support.Enter("GXPTiled");
 			TiledMap map = TiledMap.FromFile("level.tmx");
 			map.layers.Add(map.layers[0]);
 			string file = Path.GetTempFileName();
@@ -167,7 +167,7 @@ namespace Tests {
 			Assert.Equal(10 + 150, level.height);
 
 			// The game's loader gives physics bodies, which are no game objects and are passed over.
-			Support.Enter("001_BarcaCornea");
+			Support.Enter("BarcaCornea");
 			new BarcaCornea.BarcaCorneaGame();
 			Level cargo = new Level("levels/level1.tmx") { loader = new BarcaCornea.Gameplay.BarcaCorneaLoader() };
 			cargo.Load();
